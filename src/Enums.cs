@@ -1,0 +1,14 @@
+namespace Telerik.Forums
+{
+    public enum ForumStatus
+    {
+        Open,
+        Hidden
+    }
+
+    public enum PostStatus
+    {
+        Approved,
+        Hidden
+    }
+}
