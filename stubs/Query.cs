@@ -49,7 +49,7 @@ namespace Nolics.ORMapper.Base
                 .Where(row => this.groups.All(group => group.Any(condition => condition(row))));
             this.Clear();
             foreach (DataRow row in rows.Skip(start).Take(max))
-                this.Add((T)OdbClass.Load(typeof(T), row, provider, loader));
+                this.Add((T)OdbClass.Load(typeof(T), row, provider, ObDataCache.Current, loader));
         }
 
         private static bool Matches(object stored, QueryCondition condition, object value)
@@ -200,13 +200,13 @@ namespace Nolics.ORMapper.Q
             provider = provider ?? OdbDataProvider.Default;
             DataTable table = provider.Table(type);
             DataRow row = key.IsNull ? null : table.Rows.Find(key.Keys());
-            return row == null ? null : Load(type, row, provider, new GroupLoader(), cache);
+            return row == null ? null : Load(type, row, provider, cache, new GroupLoader());
         }
 
-        internal static object Load(Type type, DataRow row, OdbDataProvider provider, GroupLoader loader, ObDataCache cache = null)
+        internal static object Load(Type type, DataRow row, OdbDataProvider provider, ObDataCache cache, GroupLoader loader)
         {
             IOdbView obj = (IOdbView)Activator.CreateInstance(type);
-            obj = obj.LoadDSData(new OdbSerializationLoad(row, provider, cache ?? ObDataCache.Current));
+            obj = obj.LoadDSData(new OdbSerializationLoad(row, provider, cache));
             obj.LoadedDSData(loader);
             return obj;
         }
