@@ -279,11 +279,16 @@ namespace Telerik.Forums.Data
             if (excludeHidden)
                 forums.AndCondition("Status", QueryCondition.NotEqual, ForumStatus.Hidden);
 
-            // The first ID is added with AND and the rest with OR. How these combine with the
-            // Application and Status conditions depends on the query builder's grouping.
+            // The first ID is added with AND and the rest with OR. The query builder does not group
+            // conditions, so each OR branch repeats the Application and Status conditions.
             forums.AndCondition("ID", QueryCondition.Equal, ids[0]);
             for (int i = 1; i < ids.Length; i++)
+            {
                 forums.OrCondition("ID", QueryCondition.Equal, ids[i]);
+                forums.AndCondition("Application", QueryCondition.Equal, this.app);
+                if (excludeHidden)
+                    forums.AndCondition("Status", QueryCondition.NotEqual, ForumStatus.Hidden);
+            }
 
             forums.LoadAll();
 

@@ -546,7 +546,6 @@ namespace Telerik.Forums.Data
             serInfo.SetValue("DenyAnonymous", this, BooleanValueAttribute.SaveAsBool(_fld__DenyAnonymous), BooleanValueAttribute.SaveAsBool(_org__DenyAnonymous), typeof(bool));
             serInfo.SetValue("ModeratePosts", this, BooleanValueAttribute.SaveAsBool(_fld__ModeratePosts), BooleanValueAttribute.SaveAsBool(_org__ModeratePosts), typeof(bool));
             serInfo.SetValue("Status", this, (int)_fld__Status, (int)_org__Status, typeof(int));
-            serInfo.SetValue("Status", this, _fld__Status, _org__Status, typeof(int));
             serInfo.SetValue("CategoryID", this, GuidValueAttribute.ValueToDS(_fld__CategoryID), GuidValueAttribute.ValueToDS(_org__CategoryID), typeof(Guid));
             }
 #pragma warning restore 162

@@ -676,7 +676,6 @@ namespace Telerik.Forums.Data
             serInfo.SetValue("AuthorIP", this, this._fld__AuthorIP, this._org__AuthorIP, typeof(string));
             serInfo.SetValue("Owner", this, this._fld__Owner, this._org__Owner, typeof(string));
             serInfo.SetValue("Status", this, (int)this._fld__Status, (int)this._org__Status, typeof(int));
-            serInfo.SetValue("Status", this, this._fld__Status, this._org__Status, typeof(int));
             serInfo.SetValue("ParentID", this, GuidValueAttribute.ValueToDS(this._fld__ParentID), GuidValueAttribute.ValueToDS(this._org__ParentID), typeof(System.Guid));
             serInfo.SetValue("ThreadID", this, GuidValueAttribute.ValueToDS(this._fld__ThreadID), GuidValueAttribute.ValueToDS(this._org__ThreadID), typeof(System.Guid));
             serInfo.SetValue("Application", this, this._fld__Application, this._org__Application, typeof(string));

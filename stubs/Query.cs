@@ -11,12 +11,12 @@ using Nolics.ORMapper.Q;
 namespace Nolics.ORMapper.Base
 {
     /// <summary>
-    /// A list of the objects whose rows meet the conditions, in OrderBy's order. Each AndCondition
-    /// starts a group, an OrCondition joins the group just before it, and the groups are ANDed.
+    /// A list of the objects whose rows meet the conditions, in OrderBy's order. The conditions
+    /// join in the order they are added, as in SQL: AND binds tighter than OR, with no grouping.
     /// </summary>
     public class Query<T> : List<T> where T : IOdbView, new()
     {
-        private readonly List<List<Predicate<DataRow>>> groups = new List<List<Predicate<DataRow>>>();
+        private readonly List<List<Predicate<DataRow>>> groups = new List<List<Predicate<DataRow>>> { new List<Predicate<DataRow>>() };
 
         /// <summary>The provider to read; none set means the one set up last.</summary>
         public OdbDataProvider Provider { get; set; }
@@ -26,13 +26,13 @@ namespace Nolics.ORMapper.Base
 
         public void AndCondition(string field, QueryCondition condition, object value)
         {
-            this.groups.Add(new List<Predicate<DataRow>>());
-            this.OrCondition(field, condition, value);
+            this.groups[this.groups.Count - 1].Add(row => Matches(row[field], condition, value));
         }
 
         public void OrCondition(string field, QueryCondition condition, object value)
         {
-            this.groups[this.groups.Count - 1].Add(row => Matches(row[field], condition, value));
+            this.groups.Add(new List<Predicate<DataRow>>());
+            this.AndCondition(field, condition, value);
         }
 
         public virtual void LoadAll()
@@ -46,7 +46,7 @@ namespace Nolics.ORMapper.Base
             OdbDataProvider provider = this.Provider ?? OdbDataProvider.Default;
             GroupLoader loader = new GroupLoader();
             IEnumerable<DataRow> rows = provider.Table(typeof(T)).Select(null, this.OrderBy)
-                .Where(row => this.groups.All(group => group.Any(condition => condition(row))));
+                .Where(row => this.groups.Any(group => group.All(condition => condition(row))));
             this.Clear();
             foreach (DataRow row in rows.Skip(start).Take(max))
                 this.Add((T)OdbClass.Load(typeof(T), row, provider, ObDataCache.Current, loader));
