@@ -47,8 +47,8 @@ namespace Telerik.Forums.Data
 			executeState = obj.CurrentState;
 			switch (executeState)
 				{
-				case OdbObjectStates.Added:			args = new ExecutingEventArgs("CreateCategory", this); break;
-				case OdbObjectStates.Removed:		args = new ExecutingEventArgs("DeleteCategory", this); break;
+				case OdbObjectStates.New:			args = new ExecutingEventArgs("CreateCategory", this); break;
+				case OdbObjectStates.Deleted:		args = new ExecutingEventArgs("DeleteCategory", this); break;
 				default:							args = new ExecutingEventArgs("UpdateCategory", this);break;
 				}	//switch
 
@@ -73,8 +73,8 @@ namespace Telerik.Forums.Data
 			ExecutedEventArgs args = null;
 			switch (executeState)
 				{
-				case OdbObjectStates.Added:			args = new ExecutedEventArgs("CreateCategory", ID, typeof(ICategory), this); break;
-				case OdbObjectStates.Removed:		args = new ExecutedEventArgs("DeleteCategory", ID, typeof(ICategory), this); break;
+				case OdbObjectStates.New:			args = new ExecutedEventArgs("CreateCategory", ID, typeof(ICategory), this); break;
+				case OdbObjectStates.Deleted:		args = new ExecutedEventArgs("DeleteCategory", ID, typeof(ICategory), this); break;
 				default:							
 					args = new ExecutedEventArgs("UpdateCategory", ID, typeof(ICategory), this); break;
 				}	//switch

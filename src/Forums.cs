@@ -114,10 +114,10 @@ namespace Telerik.Forums.Data
 			// UpdateForum.
 			switch(executeState)
 			{
-				case OdbObjectStates.ObjectState_NEW : 
+				case OdbObjectStates.New : 
 					args = new ExecutingEventArgs("CreateForum", this);
 					break;
-				case OdbObjectStates.ObjectState_DELETED : 
+				case OdbObjectStates.Deleted : 
 					args = new ExecutingEventArgs("DeleteForum", this);
 					break;
 				default : 
@@ -155,10 +155,10 @@ namespace Telerik.Forums.Data
 
 			switch(executeState)
 			{
-				case OdbObjectStates.ObjectState_NEW : 
+				case OdbObjectStates.New : 
 					args = new ExecutedEventArgs("CreateForum", this.ID, typeof(IForum), this);
 					break;
-				case OdbObjectStates.ObjectState_DELETED : 
+				case OdbObjectStates.Deleted : 
 					args = new ExecutedEventArgs("DeleteForum", this.ID, typeof(IForum), this);
 					break;
 				default	: 
@@ -201,7 +201,7 @@ namespace Telerik.Forums.Data
 
         private string _fld__Application;
         private string _org__Application;
-        [NControlProperty(NControlPropertyTypes.nkey),StringValue(Length=50)]
+        [NControlProperty(NControlPropertyTypes.PrimaryKey),StringValue(Length=50)]
         virtual public string Application
         {
             get {return _fld__Application;}
@@ -218,7 +218,7 @@ namespace Telerik.Forums.Data
         }
         private Guid _fld__ID;
         private Guid _org__ID;
-        [NControlProperty(NControlPropertyTypes.nkey, Ordinal=1),GuidValue(AutoGenGUID=true)]
+        [NControlProperty(NControlPropertyTypes.PrimaryKey, Ordinal=1),GuidValue(AutoGenGUID=true)]
         virtual public Guid ID
         {
             get {return _fld__ID;}

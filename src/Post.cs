@@ -236,7 +236,7 @@ namespace Telerik.Forums.Data
         #region Properties
 
         [GuidValueAttribute(AutoGenGUID=true)]
-        [NControlPropertyAttribute(NControlPropertyTypes.Created)]
+        [NControlPropertyAttribute(NControlPropertyTypes.PrimaryKey)]
         public virtual System.Guid ID
         {
             get { return this._fld__ID; }

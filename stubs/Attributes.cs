@@ -4,23 +4,17 @@ using System;
 
 namespace Nolics.ORMapper.Base
 {
-    /// <summary>The state of a persistent object; each spelling the callers use is one value.</summary>
+    /// <summary>The state of a persistent object.</summary>
     public enum OdbObjectStates
     {
         New = 0,
-        Added = New,
-        ObjectState_NEW = New,
         Stored = 1,
-        Deleted = 2,
-        Removed = Deleted,
-        ObjectState_DELETED = Deleted
+        Deleted = 2
     }
 
     public enum NControlPropertyTypes
     {
-        PrimaryKey = 0,
-        nkey = PrimaryKey,
-        Created = PrimaryKey
+        PrimaryKey = 0
     }
 
     /// <summary>What deleting a linked object does to the objects that link to it.</summary>
