@@ -68,8 +68,6 @@ namespace Telerik.Forums.Data
 
 		private void transaction_EndCommit(object sender, System.EventArgs e)
 			{
-			Transaction tran = (Transaction)sender;
-
 			ExecutedEventArgs args = null;
 			switch (executeState)
 				{

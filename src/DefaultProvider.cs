@@ -99,7 +99,7 @@ namespace Telerik.Forums.Data
         {
             // Guid.Empty is used as the category ID, so a forum made here has no category until
             // one is assigned.
-            return (IForum)this.CreateForum(Guid.Empty, string.Empty, false, false, ForumStatus.Open);
+            return this.CreateForum(Guid.Empty, string.Empty, false, false, ForumStatus.Open);
         }
 
         /// <summary>
@@ -117,7 +117,7 @@ namespace Telerik.Forums.Data
             // ArgumentNullException.
             if (category == null)
                 throw new InvalidCastException();
-            return (IForum)this.CreateForum(category.ID, name, denyAnonymous, moderatePosts, status);
+            return this.CreateForum(category.ID, name, denyAnonymous, moderatePosts, status);
         }
 
 
@@ -369,7 +369,7 @@ namespace Telerik.Forums.Data
         {
             // An empty or unknown parent ID makes GetPost return null, so the overload below
             // throws ArgumentNullException.
-            return (IPost)this.CreatePost(this.GetPost(parentID));
+            return this.CreatePost(this.GetPost(parentID));
         }
 
         /// <summary>
@@ -589,7 +589,7 @@ namespace Telerik.Forums.Data
         /// <returns>A category.</returns>
         public override ICategory CreateCategory()
         {
-            return (ICategory)this.CreateCategory(string.Empty);
+            return this.CreateCategory(string.Empty);
         }
 
         public override ICategory CreateCategory(string name)

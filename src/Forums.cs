@@ -104,11 +104,11 @@ namespace Telerik.Forums.Data
 
 		public void VerifyObject()
 		{
-			IOdbClass _class = (IOdbClass)this;
+			IOdbClass odbClass = this;
 			ExecutingEventArgs args = null;
 			// The state is captured here because transaction_EndCommit runs after commit and
 			// reports from this field, not from the state at that later time.
-			executeState = _class.CurrentState;
+			executeState = odbClass.CurrentState;
 		
 			// New maps to CreateForum, deleted to DeleteForum, and every other state to
 			// UpdateForum.
@@ -140,7 +140,7 @@ namespace Telerik.Forums.Data
 			{
 				// A cancelled action takes the forum out of the transaction, and no EndCommit
 				// handler is attached.
-				_class.CurrentTransaction.Leave(_class);
+				odbClass.CurrentTransaction.Leave(odbClass);
 			}
 		}
 
@@ -150,7 +150,6 @@ namespace Telerik.Forums.Data
 		/// </summary>
 		private void transaction_EndCommit(object sender, EventArgs e)
 		{
-			Transaction tran = (Transaction)sender;
 			ExecutedEventArgs args = null;
 
 			switch(executeState)

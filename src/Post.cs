@@ -83,10 +83,10 @@ namespace Telerik.Forums.Data
         {
             get
             {
-                var all = ForumManager.Providers[((IOdbView)this).Provider.Name];
+                var forumProvider = ForumManager.Providers[((IOdbView)this).Provider.Name];
                 // One is added to the count GetPosts returns for this ID, so a result of 3 posts
                 // is reported as 4.
-                return all.GetPosts(this.ID, false, false).Count + 1;
+                return forumProvider.GetPosts(this.ID, false, false).Count + 1;
             }
         }
 
@@ -134,12 +134,12 @@ namespace Telerik.Forums.Data
 
         public void VerifyObject()
         {
-            IOdbClass co = (IOdbClass)this;
+            IOdbClass odbClass = this;
             ExecutingEventArgs e = null;
             // The state is copied into a field because transaction_EndCommit runs only after the
             // commit has finished. It must report the same operation that was verified here, so it
             // reads this field rather than CurrentState.
-            this.executeState = co.CurrentState;
+            this.executeState = odbClass.CurrentState;
 
             switch(this.executeState)
             {
@@ -153,7 +153,7 @@ namespace Telerik.Forums.Data
                     e = new ExecutingEventArgs("UpdatePost", this);
                     break;
             }
-            Transaction transaction = co.CurrentTransaction;
+            Transaction transaction = odbClass.CurrentTransaction;
             // Handlers may set Cancel on e, and that flag decides below whether this post stays in
             // the transaction.
             this.DefaultForumProvider.OnExecuting(e);
@@ -168,7 +168,7 @@ namespace Telerik.Forums.Data
             {
                 // A cancelled operation takes this object out of the transaction instead of
                 // subscribing to EndCommit, so no executed event follows it.
-                co.CurrentTransaction.Leave(co);
+                odbClass.CurrentTransaction.Leave(odbClass);
             }
         }
 
@@ -178,8 +178,6 @@ namespace Telerik.Forums.Data
         /// </summary>
         private void transaction_EndCommit(object sender, EventArgs e)
         {
-            Transaction transaction = (Transaction)sender;
-
             ExecutedEventArgs eArgs = null;
 
             switch (this.executeState)
@@ -244,7 +242,7 @@ namespace Telerik.Forums.Data
             {
                 // The ORM checks the assignment before the field is written. PropertyChanged is
                 // raised only after the new value is stored.
-                OdbClassHelper.CheckCPAssign(this, "ID", (object)this._fld__ID, (object)value);
+                OdbClassHelper.CheckCPAssign(this, "ID", this._fld__ID, value);
                 this._fld__ID = value;
                 this.FirePropertyChanged("ID");
             }
@@ -260,7 +258,7 @@ namespace Telerik.Forums.Data
             get { return this._fld__Title; }
             set
             {
-                OdbClassHelper.CheckAssign(this, "Title", (object)this._fld__Title, (object)value);
+                OdbClassHelper.CheckAssign(this, "Title", this._fld__Title, value);
                 this._fld__Title = value;
                 this.FirePropertyChanged("Title");
             }
@@ -272,7 +270,7 @@ namespace Telerik.Forums.Data
             get { return this._fld__Content; }
             set
             {
-                OdbClassHelper.CheckAssign(this, "Content", (object)this._fld__Content, (object)value);
+                OdbClassHelper.CheckAssign(this, "Content", this._fld__Content, value);
                 this._fld__Content = value;
                 this.FirePropertyChanged("Content");
             }
@@ -284,7 +282,7 @@ namespace Telerik.Forums.Data
             get { return this._fld__DateCreated; }
             set
             {
-                OdbClassHelper.CheckAssign(this, "DateCreated", (object)this._fld__DateCreated, (object)value);
+                OdbClassHelper.CheckAssign(this, "DateCreated", this._fld__DateCreated, value);
                 this._fld__DateCreated = value;
                 this.FirePropertyChanged("DateCreated");
             }
@@ -296,7 +294,7 @@ namespace Telerik.Forums.Data
             get { return this._fld__AuthorIP; }
             set
             {
-                OdbClassHelper.CheckAssign(this, "AuthorIP", (object)this._fld__AuthorIP, (object)value);
+                OdbClassHelper.CheckAssign(this, "AuthorIP", this._fld__AuthorIP, value);
                 this._fld__AuthorIP = value;
                 this.FirePropertyChanged("AuthorIP");
             }
@@ -311,7 +309,7 @@ namespace Telerik.Forums.Data
             get { return this._fld__Owner; }
             set
             {
-                OdbClassHelper.CheckAssign(this, "Owner", (object)this._fld__Owner, (object)value);
+                OdbClassHelper.CheckAssign(this, "Owner", this._fld__Owner, value);
                 this._fld__Owner = value;
                 this.FirePropertyChanged("Owner");
             }
@@ -323,7 +321,7 @@ namespace Telerik.Forums.Data
             get { return this._fld__Status; }
             set
             {
-                OdbClassHelper.CheckAssign(this, "Status", (object)this._fld__Status, (object)value);
+                OdbClassHelper.CheckAssign(this, "Status", this._fld__Status, value);
                 this._fld__Status = value;
                 this.FirePropertyChanged("Status");
             }
@@ -335,7 +333,7 @@ namespace Telerik.Forums.Data
             get { return this._fld__ParentID; }
             set
             {
-                OdbClassHelper.CheckAssign(this, "ParentID", (object)this._fld__ParentID, (object)value);
+                OdbClassHelper.CheckAssign(this, "ParentID", this._fld__ParentID, value);
                 this._fld__ParentID = value;
                 this.FirePropertyChanged("ParentID");
                 // The cached parent is dropped so the next read of Parent resolves against the new
@@ -366,14 +364,13 @@ namespace Telerik.Forums.Data
             {
                 // Clearing the link writes Guid.Empty. Otherwise the ID is taken from the first
                 // primary key value of the assigned post, and the ParentID setter does the rest.
-                OdbClassHelper.CheckLinkAssign(this, "Parent", (object)this._fld__Parent, (object)value);
+                OdbClassHelper.CheckLinkAssign(this, "Parent", this._fld__Parent, value);
                 if (value == null)
                 {
                     this.ParentID = new System.Guid();
                     return;
                 }
-                object[] tmpkeys = ((IOdbClass)value).GetPrimaryKey().Keys();
-                this.ParentID = (System.Guid)tmpkeys[0];
+                this.ParentID = (System.Guid)((IOdbClass)value).GetPrimaryKey().Keys()[0];
             }
         }
 
@@ -383,7 +380,7 @@ namespace Telerik.Forums.Data
             get { return this._fld__ThreadID; }
             set
             {
-                OdbClassHelper.CheckAssign(this, "ThreadID", (object)this._fld__ThreadID, (object)value);
+                OdbClassHelper.CheckAssign(this, "ThreadID", this._fld__ThreadID, value);
                 this._fld__ThreadID = value;
                 this.FirePropertyChanged("ThreadID");
                 this._fld__Thread.Unresolve();
@@ -408,14 +405,13 @@ namespace Telerik.Forums.Data
             }
             set
             {
-                OdbClassHelper.CheckLinkAssign(this, "Thread", (object)this._fld__Thread, (object)value);
+                OdbClassHelper.CheckLinkAssign(this, "Thread", this._fld__Thread, value);
                 if (value == null)
                 {
                     this.ThreadID = new System.Guid();
                     return;
                 }
-                object[] tmpkeys = ((IOdbClass)value).GetPrimaryKey().Keys();
-                this.ThreadID = (System.Guid)tmpkeys[0];
+                this.ThreadID = (System.Guid)((IOdbClass)value).GetPrimaryKey().Keys()[0];
             }
         }
 
@@ -425,7 +421,7 @@ namespace Telerik.Forums.Data
             get { return this._fld__Application; }
             set
             {
-                OdbClassHelper.CheckAssign(this, "Application", (object)this._fld__Application, (object)value);
+                OdbClassHelper.CheckAssign(this, "Application", this._fld__Application, value);
                 this._fld__Application = value;
                 this.FirePropertyChanged("Application");
                 this._fld__ForumID.Unresolve();
@@ -439,7 +435,7 @@ namespace Telerik.Forums.Data
             get { return this._fld__ParentForumID; }
             set
             {
-                OdbClassHelper.CheckAssign(this, "ParentForumID", (object)this._fld__ParentForumID, (object)value);
+                OdbClassHelper.CheckAssign(this, "ParentForumID", this._fld__ParentForumID, value);
                 this._fld__ParentForumID = value;
                 this.FirePropertyChanged("ParentForumID");
                 this._fld__ForumID.Unresolve();
@@ -466,7 +462,7 @@ namespace Telerik.Forums.Data
             }
             set
             {
-                OdbClassHelper.CheckLinkAssign(this, "ForumID", (object)this._fld__ForumID, (object)value);
+                OdbClassHelper.CheckLinkAssign(this, "ForumID", this._fld__ForumID, value);
                 if (value == null)
                 {
                     this.Application = null;
@@ -475,11 +471,11 @@ namespace Telerik.Forums.Data
                 }
                 // Keys()[0] is the application and Keys()[1] the forum ID, the same order passed
                 // to Forum.PrimaryKey in the getter.
-                object[] tmpkeys = ((IOdbClass)value).GetPrimaryKey().Keys();
+                object[] subKeys = ((IOdbClass)value).GetPrimaryKey().Keys();
                 // Each setter updates the foreign key on its own. Between these two assignments,
                 // the key pairs the new application with the old forum ID.
-                this.Application = (string)tmpkeys[0];
-                this.ParentForumID = (System.Guid)tmpkeys[1];
+                this.Application = (string)subKeys[0];
+                this.ParentForumID = (System.Guid)subKeys[1];
             }
         }
 
@@ -640,22 +636,22 @@ namespace Telerik.Forums.Data
         {
             // Each link is preloaded only when the loader check passes, and the relations are then
             // filled from the same loader.
-            if (LinkToAttribute.LoadedInGroup(loader, (string)null))
+            if (LinkToAttribute.LoadedInGroup(loader, null))
             {
                 LinkToAttribute.PreloadLink(this.Parent);
             }
-            if (LinkToAttribute.LoadedInGroup(loader, (string)null))
+            if (LinkToAttribute.LoadedInGroup(loader, null))
             {
                 LinkToAttribute.PreloadLink(this.Thread);
             }
-            if (LinkToAttribute.LoadedInGroup(loader, (string)null))
+            if (LinkToAttribute.LoadedInGroup(loader, null))
             {
                 LinkToAttribute.PreloadLink(this.ForumID);
             }
             // The relations are filled through the _static accessors, which skip the auto-refresh
             // done by ChildPosts and DirectChildPosts.
-            this.ChildPosts_static.LoadRelation2(loader, new Post.FK__Thread(((IOdbClass)this).GetPrimaryKey()), (string)null);
-            this.DirectChildPosts_static.LoadRelation2(loader, new Post.FK__Parent(((IOdbClass)this).GetPrimaryKey()), (string)null);
+            this.ChildPosts_static.LoadRelation2(loader, new Post.FK__Thread(((IOdbClass)this).GetPrimaryKey()), null);
+            this.DirectChildPosts_static.LoadRelation2(loader, new Post.FK__Parent(((IOdbClass)this).GetPrimaryKey()), null);
         }
         #endregion
 
@@ -744,20 +740,15 @@ namespace Telerik.Forums.Data
         /// </summary>
         protected virtual void nn_verifyData()
         {
-            string tmpTitle = this.Title;
-            if (tmpTitle != null && tmpTitle.Length > 128)
+            if (this.Title != null && this.Title.Length > 128)
             {
                 throw new LengthException("Title", 128);
             }
-            string tmpContent = this.Content;
-            string tmpAuthorIP = this.AuthorIP;
-            string tmpOwner = this.Owner;
-            if (tmpOwner != null && tmpOwner.Length > 50)
+            if (this.Owner != null && this.Owner.Length > 50)
             {
                 throw new LengthException("Owner", 50);
             }
-            string tmpApplication = this.Application;
-            if (tmpApplication != null && tmpApplication.Length > 50)
+            if (this.Application != null && this.Application.Length > 50)
             {
                 throw new LengthException("Application", 50);
             }
