@@ -229,7 +229,7 @@ namespace Telerik.Forums.Data
 					// A missing Application or an empty Guid yields a DBNull key, so an unsaved
 					// category matches no stored forums.
 					if (_fld__Application == null || 
-							_fld__ID == default(System.Guid))
+							_fld__ID == Guid.Empty)
 								return new Category.PrimaryKey(nn_provider, DBNull.Value);
 						else
 				return new Category.PrimaryKey(nn_provider, _fld__Application, _fld__ID);
@@ -293,7 +293,7 @@ namespace Telerik.Forums.Data
 			{
 			// A new ID is generated only when none was set, so a caller may supply its own ID
 			// before creating.
-			if (_fld__ID == default(System.Guid))
+			if (_fld__ID == Guid.Empty)
 				_fld__ID = System.Guid.NewGuid();
 			// Marking the current values as committed before creation means an undo after a failed
 			// create returns to these values and not to nulls.

@@ -350,7 +350,7 @@ namespace Telerik.Forums.Data
             {
                 // Guid.Empty stands for "no parent", so the link resolves to null instead of
                 // looking up a post with an empty key.
-                if (this._fld__ParentID == new System.Guid())
+                if (this._fld__ParentID == Guid.Empty)
                 {
                     this._fld__Parent.ResolveNull();
                 }
@@ -367,7 +367,7 @@ namespace Telerik.Forums.Data
                 OdbClassHelper.CheckLinkAssign(this, "Parent", this._fld__Parent, value);
                 if (value == null)
                 {
-                    this.ParentID = new System.Guid();
+                    this.ParentID = Guid.Empty;
                     return;
                 }
                 this.ParentID = (System.Guid)((IOdbClass)value).GetPrimaryKey().Keys()[0];
@@ -393,7 +393,7 @@ namespace Telerik.Forums.Data
         {
             get
             {
-                if (this._fld__ThreadID == new System.Guid())
+                if (this._fld__ThreadID == Guid.Empty)
                 {
                     this._fld__Thread.ResolveNull();
                 }
@@ -408,7 +408,7 @@ namespace Telerik.Forums.Data
                 OdbClassHelper.CheckLinkAssign(this, "Thread", this._fld__Thread, value);
                 if (value == null)
                 {
-                    this.ThreadID = new System.Guid();
+                    this.ThreadID = Guid.Empty;
                     return;
                 }
                 this.ThreadID = (System.Guid)((IOdbClass)value).GetPrimaryKey().Keys()[0];
@@ -450,7 +450,7 @@ namespace Telerik.Forums.Data
             {
                 // The forum key has two parts, and if either is missing (a null application or an
                 // empty ID) there is no forum.
-                if ((this._fld__Application == null) || (this._fld__ParentForumID == new System.Guid()))
+                if ((this._fld__Application == null) || (this._fld__ParentForumID == Guid.Empty))
                 {
                     this._fld__ForumID.ResolveNull();
                 }
@@ -466,7 +466,7 @@ namespace Telerik.Forums.Data
                 if (value == null)
                 {
                     this.Application = null;
-                    this.ParentForumID = new System.Guid();
+                    this.ParentForumID = Guid.Empty;
                     return;
                 }
                 // Keys()[0] is the application and Keys()[1] the forum ID, the same order passed
@@ -567,7 +567,7 @@ namespace Telerik.Forums.Data
         {
             // An unsaved post with an empty ID gets a null key rather than a key holding
             // Guid.Empty.
-            if (this._fld__ID == new System.Guid())
+            if (this._fld__ID == Guid.Empty)
             {
                 return new Post.PrimaryKey(this.nn_provider, DBNull.Value);
             }
@@ -685,7 +685,7 @@ namespace Telerik.Forums.Data
         {
             // An empty Guid means no ID has been assigned yet, so a new one is generated here, but
             // an ID the caller set is kept.
-            if (this._fld__ID == new System.Guid())
+            if (this._fld__ID == Guid.Empty)
             {
                 this._fld__ID = Guid.NewGuid();
             }
@@ -841,7 +841,7 @@ namespace Telerik.Forums.Data
             switch (index)
             {
                 case 0:
-                    if (this._fld__ParentID == new System.Guid())
+                    if (this._fld__ParentID == Guid.Empty)
                     {
                         return new Post.FK__Parent(((IOdbView)this).Provider, DBNull.Value);
                     }
@@ -850,7 +850,7 @@ namespace Telerik.Forums.Data
                         return new Post.FK__Parent(((IOdbView)this).Provider, this._fld__ParentID);
                     }
                 case 1:
-                    if (this._fld__ThreadID == new System.Guid())
+                    if (this._fld__ThreadID == Guid.Empty)
                     {
                         return new Post.FK__Thread(((IOdbView)this).Provider, DBNull.Value);
                     }
@@ -859,7 +859,7 @@ namespace Telerik.Forums.Data
                         return new Post.FK__Thread(((IOdbView)this).Provider, this._fld__ThreadID);
                     }
                 case 2:
-                    if ((this._fld__Application == null) || (this._fld__ParentForumID == new System.Guid()))
+                    if ((this._fld__Application == null) || (this._fld__ParentForumID == Guid.Empty))
                     {
                         return new Post.FK__ForumID(((IOdbView)this).Provider, DBNull.Value);
                     }
@@ -880,7 +880,7 @@ namespace Telerik.Forums.Data
         {
             if (keyType == typeof(Post.FK__Parent))
             {
-                if (this._fld__ParentID == new System.Guid())
+                if (this._fld__ParentID == Guid.Empty)
                 {
                     return new Post.FK__Parent(((IOdbView)this).Provider, DBNull.Value);
                 }
@@ -891,7 +891,7 @@ namespace Telerik.Forums.Data
             }
             if (keyType == typeof(Post.FK__Thread))
             {
-                if (this._fld__ThreadID == new System.Guid())
+                if (this._fld__ThreadID == Guid.Empty)
                 {
                     return new Post.FK__Thread(((IOdbView)this).Provider, DBNull.Value);
                 }
@@ -902,7 +902,7 @@ namespace Telerik.Forums.Data
             }
             if (keyType == typeof(Post.FK__ForumID))
             {
-                if ((this._fld__Application == null) || (this._fld__ParentForumID == new System.Guid()))
+                if ((this._fld__Application == null) || (this._fld__ParentForumID == Guid.Empty))
                 {
                     return new Post.FK__ForumID(((IOdbView)this).Provider, DBNull.Value);
                 }
