@@ -125,7 +125,7 @@ namespace Telerik.Forums.Data
 					break;
 			}
 		
-			Transaction tran = ((IOdbClass)(this)).CurrentTransaction;
+			Transaction tran = odbClass.CurrentTransaction;
 		
 			// Provider handlers may set Cancel on args before anything is committed.
 			this.DefaultForumProvider.OnExecuting(args);

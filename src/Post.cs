@@ -205,7 +205,7 @@ namespace Telerik.Forums.Data
         }
         #endregion
 
-        #region IOdbComponent Implementation
+        #region IOdbView Implementation
         OdbDataProvider IOdbView.Provider
         {
             get { return this.nn_provider; }
